@@ -1,0 +1,187 @@
+using System;
+using System.Collections.Generic;
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class LevelSelectionUI : MonoBehaviour
+{
+    public static bool isScrolling = false;
+    public GameObject levelButtonPrefab;
+    public Transform wordCanvasTransform;
+
+    public List<LevelButton> buttons = new List<LevelButton>();
+    private List<Vector2> buttonPos = new List<Vector2>();
+
+    private float minYButton = 0f;
+    private float startYPos = 0f;
+    private int numButton = 0;
+    private float h = 0;
+
+    private Vector3 lastMousePos;
+    private bool shouldResetScrolling;
+    private float swipeStartTime;
+    private float momentum;
+    private Vector3 startMousePos;
+
+    private bool isMomentumScrolling;
+
+    void Start()
+    {
+        Setup();
+    }
+
+    public void Setup()
+    {
+        print(LevelManager.NumberOfLevels);
+        
+        float startScrollPercent = 0f;
+        
+        GameObject g_temp = Instantiate(levelButtonPrefab, wordCanvasTransform);
+        float prefabLengthx = g_temp.GetComponent<Image>().rectTransform.rect.width;
+        Destroy(g_temp);
+        for (int i = 0; i < LevelManager.NumberOfLevels; i ++)
+        {
+            float pos_x = -150f;
+            float pos_y = 300f;
+            startYPos = pos_y;
+            h = prefabLengthx/1.15f;
+            int row = i/6;
+            pos_y -= row * 4 * h;
+            
+            if(i%6 >= 1)
+            {
+                pos_y -= h;
+                pos_x += prefabLengthx/2;
+            }
+            if(i%6 >= 2)
+            {
+                pos_x += prefabLengthx;
+            }
+            if(i%6 >= 3)
+            {
+                pos_x += prefabLengthx/2;
+                pos_y -= h;
+            }
+            if(i%6 >= 4)
+            {
+                pos_y -= h;
+                pos_x -= prefabLengthx/2;
+            }
+            if(i%6 >= 5)
+            {
+                pos_x -= prefabLengthx;
+            }
+            // Check if we reached lowest button or highest button
+            if(pos_y < minYButton)
+            {
+                minYButton = pos_y;
+            }
+            if(i+1 <= LevelManager.HighestLevel)
+            {
+                startScrollPercent = pos_y;
+            }
+            buttonPos.Add(new Vector2(pos_x, pos_y));
+            numButton = i;
+        }
+
+        for (int i = 0; i < 20; i++)
+        {
+            LevelButton b = Instantiate(levelButtonPrefab, wordCanvasTransform).GetComponent<LevelButton>();
+            b.transform.localScale = new Vector3(0, 0, 0);
+            b.Setup(i + 1);
+            buttons.Add(b);
+            b.transform.DOScale(1, 0.25f).SetEase(Ease.OutQuad).SetDelay(i * 0.05f);
+        }
+
+        ShowButtons();
+        Camera.main.transform.position = new Vector3(Camera.main.transform.position.x, Mathf.Clamp(startScrollPercent * 0.01f, minYButton * 0.01f, 0f), Camera.main.transform.position.z);
+    }
+
+    private int GetCurrCamIdx()
+    {
+        return (int)((-1f*Camera.main.transform.position.y/0.01f)*6f/(4f*h));
+    }
+    private void ShowButtons()
+    {
+        int curr_idx = GetCurrCamIdx();
+        for (int i = 0; i < buttons.Count; i++)
+        {
+            int ind = (curr_idx+i - buttons.Count / 3 +1);
+            if (ind >= 1 && ind <= buttonPos.Count)
+            {
+                buttons[i].gameObject.SetActive(true);
+                buttons[i].Setup(ind);
+                buttons[i].transform.localPosition = buttonPos[ind-1];
+            }
+            else
+            {
+                buttons[i].gameObject.SetActive(false);
+            }
+        }
+    }
+
+    public void Back()
+    {
+        SoundManager.Instance.PlayClick();
+        SceneManager.LoadScene("MainMenu");
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        Vector3 mosPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+
+        if (shouldResetScrolling)
+        {
+            isScrolling = false;
+        }
+        if (Input.GetMouseButtonDown(0))
+        {
+            lastMousePos = Input.mousePosition;
+            startMousePos = Input.mousePosition;
+            swipeStartTime = Time.time;
+            isMomentumScrolling = false;
+        }
+        if (Input.GetMouseButton(0))
+        {
+            if (Mathf.Abs((Input.mousePosition - lastMousePos).y) > 0.5f)
+            {
+                float distanceX = (Camera.main.ScreenToWorldPoint(Input.mousePosition) - Camera.main.ScreenToWorldPoint(lastMousePos)).y;
+                Camera.main.transform.Translate(new Vector3(0, -1f * distanceX, 0));
+                lastMousePos = Input.mousePosition;
+                Camera.main.transform.position = new Vector3(Camera.main.transform.position.x, Mathf.Clamp(Camera.main.transform.position.y, minYButton * 0.01f, 0f), Camera.main.transform.position.z);
+
+                isScrolling = true;
+                swipeStartTime = Time.time;
+            }
+        }
+        if (Input.GetMouseButtonUp(0))
+        {
+            momentum = (Camera.main.ScreenToWorldPoint(Input.mousePosition) - Camera.main.ScreenToWorldPoint(lastMousePos)).y;
+            momentum = momentum / (Time.time - swipeStartTime) / 50f;
+            momentum = Mathf.Clamp(momentum, -1f, 1f);
+
+            isMomentumScrolling = true;
+        }
+
+        if (isMomentumScrolling)
+        {
+            if (Mathf.Abs(momentum) < 0.05f)
+            {
+                isMomentumScrolling = false;
+                shouldResetScrolling = true;
+            }
+            else
+            {
+                Camera.main.transform.Translate(new Vector3(0, -1f * momentum, 0));
+                momentum *= 0.95f;
+            }
+        }
+
+        Camera.main.transform.position = new Vector3(Camera.main.transform.position.x, Mathf.Clamp(Camera.main.transform.position.y, minYButton * 0.01f, 0f), Camera.main.transform.position.z);
+
+        ShowButtons();
+    }
+}
