@@ -136,6 +136,7 @@ public class LevelSelectionUI : MonoBehaviour
         if (shouldResetScrolling)
         {
             isScrolling = false;
+            shouldResetScrolling = false;
         }
         if (Input.GetMouseButtonDown(0))
         {
