@@ -163,14 +163,15 @@ static class Program
                 s.Append("\n");
             }
         }
-        foreach (LevelButton b in Engine.All<LevelButton>())
+        var levelButtons = Engine.All<LevelButton>();
+        foreach (LevelButton b in levelButtons)
         {
             Image im = b.GetComponent<Image>();
             string state = im.color.Equals(b.completedColor) ? "completed" : im.color.Equals(b.currentColor) ? "current" : "locked";
             s.Append("level button " + b.levelNumber + ": \"" + b.levelText.text + "\" " + state + (b.lockImg.activeSelf ? " (lock)" : "")
                 + " at " + b.transform.localPosition.x.ToString("0") + "," + b.transform.localPosition.y.ToString("0") + "\n");
         }
-        if (Engine.All<LevelButton>().Count > 0)
+        if (levelButtons.Count > 0)
         {
             s.Append("camera y: " + Camera.main.transform.position.y.ToString("0.00") + "\n");
         }
