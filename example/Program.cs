@@ -77,6 +77,11 @@ static class Program
                     Finger(new Vector3(Camera.Width / 2, Camera.Height / 2 + dy * i / 6), i < 6);
                 }
                 break;
+            case "tap":
+                // The finger touches the middle of the screen and lifts before the next frame.
+                Input.Tap(new Vector3(Camera.Width / 2, Camera.Height / 2));
+                Engine.Frame();
+                break;
             case "wait":
                 for (float end = Time.time + float.Parse(args[0]); Time.time < end;)
                 {
@@ -84,7 +89,7 @@ static class Program
                 }
                 return null;
             default:
-                return "commands: click NAME, level N, trace R,C R,C ..., drag DY, wait S";
+                return "commands: click NAME, level N, trace R,C R,C ..., drag DY, tap, wait S";
         }
         Settle();
         return null;

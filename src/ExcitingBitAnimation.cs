@@ -18,9 +18,12 @@ public class ExcitingBitAnimation : MonoBehaviour {
         if (isImage)
         {
             im = this.GetComponent<Image>();
+            // An image's material (the default UI one when none is set) is shared with other images,
+            // so the fade works on a copy of its own.
+            im.material = new Material(im.material);
             im.material.color = Color.white;
         }
-        transform.localRotation.eulerAngles.Set(0, 0, 0);
+        transform.localRotation = Quaternion.identity;
         // The shrink starts only when the move completes.
         transform.DOLocalMove(target, duration).SetEase(type).OnComplete(delegate ()
         {

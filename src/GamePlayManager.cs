@@ -98,7 +98,7 @@ public class GamePlayManager : MonoBehaviour {
         int[,] grid = LevelManager.GetCurrentGrid();
 
         //make sure that it is the latest level played
-        if (grid!=null&&LevelManager.CurrentLevel==LevelManager.HighestLevel&&grid.GetLength(0)==gameBoardData.GetLength(0)&&grid.GetLength(1)==gameBoardData.GetLength(1)) {
+        if (grid!=null&&gameBoardData!=null&&LevelManager.CurrentLevel==LevelManager.HighestLevel&&grid.GetLength(0)==gameBoardData.GetLength(0)&&grid.GetLength(1)==gameBoardData.GetLength(1)) {
             //make sure that the grid has something on it
 
             bool isZeroGrid = true;

@@ -249,6 +249,8 @@ public class LevelCompleteController : MonoBehaviour
 
     public void ClaimLevelUpHint()
     {
+        // The button goes at once, so a second tap during the hide cannot claim or load again.
+        claimButton.SetActive(false);
         HintManager.AddHints(1);
         SoundManager.Instance.PlayClick();
         Hide();
@@ -268,6 +270,7 @@ public class LevelCompleteController : MonoBehaviour
 
     public void NextButton()
     {
+        nextGroup.SetActive(false);
         SoundManager.Instance.PlayClick();
         Hide();
     }

@@ -6,6 +6,7 @@ using System;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 
@@ -105,7 +106,14 @@ public class LevelManager : MonoBehaviour
             BinaryFormatter myBF = new BinaryFormatter();
             FileStream myFileStream = File.Open(Application.persistentDataPath + "/currentLevelGrid.gd", FileMode.Open);
 
-            currentLevelGrid = (int[,])myBF.Deserialize(myFileStream);
+            // A file cut short or of another type counts as no saved grid.
+            try
+            {
+                currentLevelGrid = myBF.Deserialize(myFileStream) as int[,];
+            }
+            catch (SerializationException)
+            {
+            }
 
             myFileStream.Close();
         }
@@ -117,7 +125,14 @@ public class LevelManager : MonoBehaviour
             BinaryFormatter myBF = new BinaryFormatter();
             FileStream myFileStream = File.Open(Application.persistentDataPath + "/savedPlayedWords.gd", FileMode.Open);
 
-            savedPlayedWords = (Queue<PlayedWord>)myBF.Deserialize(myFileStream);
+            // A file cut short or of another type counts as no saved words.
+            try
+            {
+                savedPlayedWords = myBF.Deserialize(myFileStream) as Queue<PlayedWord>;
+            }
+            catch (SerializationException)
+            {
+            }
 
             myFileStream.Close();
         }

@@ -161,7 +161,11 @@ public class LevelSelectionUI : MonoBehaviour
         if (Input.GetMouseButtonUp(0))
         {
             momentum = (Camera.main.ScreenToWorldPoint(Input.mousePosition) - Camera.main.ScreenToWorldPoint(lastMousePos)).y;
-            momentum = momentum / (Time.time - swipeStartTime) / 50f;
+            // A press and release in one frame has no swipe time and no distance, so no momentum.
+            if (Time.time > swipeStartTime)
+            {
+                momentum = momentum / (Time.time - swipeStartTime) / 50f;
+            }
             momentum = Mathf.Clamp(momentum, -1f, 1f);
 
             isMomentumScrolling = true;

@@ -29,7 +29,7 @@ public class XPVisualController : MonoBehaviour
 		// The bar calls Step while animating and Complete when it finishes.
 		bar.SetupCallbacks(new System.Action(Complete), new System.Action(Step));
 		titleText.text = XPManager.GetInstance().GetRankName();
-		xpText.text = XPManager.GetInstance().GetXP().ToString() + "/" + XPManager.GetInstance().GetNextRankUnlock().ToString();
+		xpText.text = XPText(XPManager.GetInstance().GetXP());
 		Show();
 		levelUpText.text = string.Empty;
 		rankNumText.text = XPManager.GetInstance().GetRankNum().ToString();
@@ -49,14 +49,15 @@ public class XPVisualController : MonoBehaviour
         // the animation.
         startXP = XPManager.GetInstance().GetXP();
         endXP = XPManager.GetInstance().GetXP() + pts;
-        xpText.text = XPManager.GetInstance().GetXP().ToString() + "/" + XPManager.GetInstance().GetNextRankUnlock().ToString();
+        xpText.text = XPText(XPManager.GetInstance().GetXP());
 
         // Fraction within the current rank. With xp 100, Beginner at 66 and the next rank at 139:
-        // (100-66)/73 ≈ 0.47.
-        startP = 1f * (XPManager.GetInstance().GetXP() - XPManager.GetInstance().GetRankUnlock()) / (XPManager.GetInstance().GetNextRankUnlock() - XPManager.GetInstance().GetRankUnlock());
+        // (100-66)/73 ≈ 0.47. The top rank has no next threshold (-1), so the bar stays full there.
+        bool topRank = XPManager.GetInstance().GetNextRankUnlock() < 0;
+        startP = topRank ? 1f : 1f * (XPManager.GetInstance().GetXP() - XPManager.GetInstance().GetRankUnlock()) / (XPManager.GetInstance().GetNextRankUnlock() - XPManager.GetInstance().GetRankUnlock());
         // Capped at 1, so a gain that crosses a rank fills the bar. From 100 to 150 gives
         // (150-66)/73 > 1, which becomes 1.
-        endP = Mathf.Min(1f, 1f * (XPManager.GetInstance().GetXP() + pts - XPManager.GetInstance().GetRankUnlock()) / (XPManager.GetInstance().GetNextRankUnlock() - XPManager.GetInstance().GetRankUnlock()));
+        endP = topRank ? 1f : Mathf.Min(1f, 1f * (XPManager.GetInstance().GetXP() + pts - XPManager.GetInstance().GetRankUnlock()) / (XPManager.GetInstance().GetNextRankUnlock() - XPManager.GetInstance().GetRankUnlock()));
 
         bar.Value = startP;
         bar.UpdateProgress(endP);
@@ -66,10 +67,10 @@ public class XPVisualController : MonoBehaviour
     {
         levelUpText.text = string.Empty;
         rankNumText.text = XPManager.GetInstance().GetRankNum().ToString();
-        xpText.text = XPManager.GetInstance().GetXP().ToString() + "/" + XPManager.GetInstance().GetNextRankUnlock().ToString();
+        xpText.text = XPText(XPManager.GetInstance().GetXP());
         lastXPPartial = XPManager.GetInstance().GetXP();
 
-        var val = 1f * (XPManager.GetInstance().GetXP() - XPManager.GetInstance().GetRankUnlock()) / (XPManager.GetInstance().GetNextRankUnlock() - XPManager.GetInstance().GetRankUnlock());
+        var val = XPManager.GetInstance().GetNextRankUnlock() < 0 ? 1f : 1f * (XPManager.GetInstance().GetXP() - XPManager.GetInstance().GetRankUnlock()) / (XPManager.GetInstance().GetNextRankUnlock() - XPManager.GetInstance().GetRankUnlock());
 
         bar.Value = val;
     }
@@ -77,11 +78,12 @@ public class XPVisualController : MonoBehaviour
 
     public void Complete()
 	{
-        xpText.text = endXP + "/" + XPManager.GetInstance().GetNextRankUnlock().ToString();
+        xpText.text = XPText(endXP);
 
         bool levelUp = false;
-        // This compares against the old rank's threshold, before the points are stored.
-        if (endXP >= XPManager.GetInstance().GetNextRankUnlock())
+        // This compares against the old rank's threshold, before the points are stored; the top
+        // rank has none.
+        if (XPManager.GetInstance().GetNextRankUnlock() >= 0 && endXP >= XPManager.GetInstance().GetNextRankUnlock())
         {
             levelUpText.text = "Level Up!";
             Sequence seq = DOTween.Sequence();
@@ -112,10 +114,10 @@ public class XPVisualController : MonoBehaviour
     public void Step()
     {
         // Maps the bar position back to 0..1 of the animated range. The text therefore counts all
-        // the way to endXP even when the bar stops at 1.
-        float partial = (bar.Value - startP) / (endP - startP);
+        // the way to endXP even when the bar stops at 1. At the top rank the bar does not move.
+        float partial = endP > startP ? (bar.Value - startP) / (endP - startP) : 1f;
         var prevText = xpText.text;
-        xpText.text = ((int)(startXP + (endXP - startXP) * partial)).ToString() + "/" + XPManager.GetInstance().GetNextRankUnlock().ToString();
+        xpText.text = XPText((int)(startXP + (endXP - startXP) * partial));
 
         // Ticks only when the shown number changes. Pitch rises from 1 to 2 over the animation.
         if (prevText != xpText.text)
@@ -124,6 +126,13 @@ public class XPVisualController : MonoBehaviour
             tickSound.pitch = 1f + partial;
             tickSound.Play();
         }
+    }
+
+    // "xp/next"; the top rank has no next threshold, so only the XP shows there.
+    string XPText(int xp)
+    {
+        int next = XPManager.GetInstance().GetNextRankUnlock();
+        return next < 0 ? xp.ToString() : xp + "/" + next;
     }
 
     // Update is called once per frame

@@ -12,7 +12,7 @@ namespace UnityEngine.UI
         Material ownMaterial;
         Coroutine fade;
 
-        public Material material => ownMaterial ??= new Material();
+        public Material material { get => ownMaterial ??= new Material(); set => ownMaterial = value; }
         public RectTransform rectTransform => GetComponent<RectTransform>();
 
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)

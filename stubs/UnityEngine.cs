@@ -445,6 +445,9 @@ namespace UnityEngine
     public class Material : Object
     {
         public Color color = Color.white;
+
+        public Material() { }
+        public Material(Material source) { color = source.color; }
     }
 
     public class TextAsset : Object
@@ -529,7 +532,7 @@ namespace UnityEngine
     public static class Input
     {
         public static Vector3 mousePosition;
-        static bool held, wasHeld, down, up;
+        static bool held, wasHeld, down, up, tapped;
 
         public static void SetFinger(Vector3 position, bool isDown)
         {
@@ -537,11 +540,19 @@ namespace UnityEngine
             held = isDown;
         }
 
+        /// <summary>A touch that begins and ends before the next frame: Down and Up come in the same frame.</summary>
+        public static void Tap(Vector3 position)
+        {
+            mousePosition = position;
+            tapped = true;
+        }
+
         internal static void NextFrame()
         {
-            down = held && !wasHeld;
-            up = !held && wasHeld;
+            down = held && !wasHeld || tapped;
+            up = !held && wasHeld || tapped;
             wasHeld = held;
+            tapped = false;
         }
 
         public static bool GetMouseButtonDown(int button) => button == 0 && down;

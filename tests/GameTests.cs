@@ -94,6 +94,19 @@ public class GameTests
         string output = Run(null, "click Play", Learn);
         Assert.Contains(used, After(output, "click Play"));
         Assert.Contains("AlreadyPlayed: Already played", After(output, "trace"));
+        // A save file cut short counts as none: the grid's first, then the words'.
+        Cut("currentLevelGrid.gd");
+        output = Run(null, "click Play", Learn);
+        Assert.Contains("1: N1    A2    E3", After(output, "click Play"));
+        Assert.Contains(used, After(output, "trace"));
+        Cut("savedPlayedWords.gd");
+        Assert.Contains(used, Run(null, "click Play"));
+    }
+
+    void Cut(string file)
+    {
+        string path = Path.Combine(dir, file);
+        File.WriteAllBytes(path, File.ReadAllBytes(path)[..40]);
     }
 
     [Fact]
@@ -150,7 +163,7 @@ public class GameTests
     public void LevelSelectionShowsTheLevelsAndOpensOnlyUnlockedOnesWhenNotScrolling()
     {
         string output = Run("HighestLevel=3", "click Play", "click Back", "level 4",
-            "drag 600", "wait 2", "drag -600", "level 1", "wait 2", "level 1", "click Back", "click Back");
+            "drag 600", "wait 2", "tap", "drag -600", "level 1", "wait 2", "level 1", "click Back", "click Back");
         string screen = After(output, "level 4");
         Assert.Contains("=== LevelSelection ===", screen);
         Assert.Contains("level button 1: \"1\" completed at -150,300", screen);
@@ -158,6 +171,7 @@ public class GameTests
         Assert.Contains("level button 4: \"\" locked (lock) at 50,126", screen);
         Assert.Contains("level button 12: ", screen);
         Assert.DoesNotContain("camera y: 0.00", After(output, "drag 600"));
+        Assert.DoesNotContain("NaN", After(output, "tap"));
         Assert.Contains("=== LevelSelection ===", After(output, "level 1", first: true));
         Assert.Contains("level 1 board", After(output, "level 1"));
         Assert.Contains("=== MainMenu ===", After(output, "click Back"));
@@ -242,6 +256,13 @@ public class GameTests
     {
         Assert.Contains("Rank: Novice\nRankNumber: 1\nXP: 12/13", Run("xp=12"));
         Assert.Contains("Rank: Newbie\nRankNumber: 2\nXP: 13/66", Run("xp=13"));
+        // The top rank has no next one: a full bar, and a completion levels nothing up.
+        string output = Run("xp=6300", "click Play", "click OK", Stare, Art, Era);
+        Assert.Contains("Rank: Genius\nRankNumber: 15\nXP: 6300\nBar: 100%", output);
+        string screen = After(output, Era);
+        Assert.Contains("[NextGroup]", screen);
+        Assert.Contains("XP: 6311\nBar: 100%", screen);
+        Assert.DoesNotContain("Level Up", screen);
     }
 
     [Fact]
