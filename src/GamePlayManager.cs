@@ -746,12 +746,12 @@ public class GamePlayManager : MonoBehaviour {
             }
         }
 
-        float[] xnXShift = GetBoardWidth(data);
+        float[] widthAndXShift = GetBoardWidth(data);
 
-        print(xnXShift[0].ToString() + "," + xnXShift[1].ToString());
+        print(widthAndXShift[0].ToString() + "," + widthAndXShift[1].ToString());
 
-        float width = xnXShift[0];
-        float xShift = xnXShift[1];
+        float width = widthAndXShift[0];
+        float xShift = widthAndXShift[1];
 
         float tileMargin = 1.15f;
 

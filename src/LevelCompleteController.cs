@@ -171,7 +171,7 @@ public class LevelCompleteController : MonoBehaviour
 
         
         // Get missed words text
-        string tempMissString = string.Empty;
+        string missedWordsString = string.Empty;
         if (missedWords.Count > 0)
         {
             List<string> neededWords = new List<string>();
@@ -192,35 +192,35 @@ public class LevelCompleteController : MonoBehaviour
 
             for (int i = 0; i < neededWords.Count; i++)
             {
-                tempMissString += neededWords[i].ToUpper();
+                missedWordsString += neededWords[i].ToUpper();
                 if (i < neededWords.Count - 1)
                 {
-                    tempMissString += ", ";
+                    missedWordsString += ", ";
                 }
             }
         }
         if (missedWords.Count > 5) {
-            tempMissString += "...";
+            missedWordsString += "...";
         }
 
-        missedWordsText.text = tempMissString;
+        missedWordsText.text = missedWordsString;
 
         // Get extra words
-        string tempString = string.Empty;
+        string additionalWordsString = string.Empty;
         int num = Mathf.Min(5, wordsFound.Count);
         for (int i = 0; i < num; i++)
         {
-            tempString += wordsFound[i].ToUpper();
+            additionalWordsString += wordsFound[i].ToUpper();
             if (i < num - 1)
             {
-                tempString += ", ";
+                additionalWordsString += ", ";
             }
         }
         if (num < wordsFound.Count)
         {
-            tempString += "...";
+            additionalWordsString += "...";
         }
-        additionalWordsText.text = tempString;
+        additionalWordsText.text = additionalWordsString;
     }
 
     public void ProgressBarCompleted(bool hasLeveledUp)

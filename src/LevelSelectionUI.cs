@@ -36,11 +36,11 @@ public class LevelSelectionUI : MonoBehaviour
     {
         print(LevelManager.NumberOfLevels);
         
-        float startScrollPercent = 0f;
+        float startScrollY = 0f;
         
-        GameObject g_temp = Instantiate(levelButtonPrefab, wordCanvasTransform);
-        float prefabLengthx = g_temp.GetComponent<Image>().rectTransform.rect.width;
-        Destroy(g_temp);
+        GameObject sampleButton = Instantiate(levelButtonPrefab, wordCanvasTransform);
+        float prefabLengthx = sampleButton.GetComponent<Image>().rectTransform.rect.width;
+        Destroy(sampleButton);
         for (int i = 0; i < LevelManager.NumberOfLevels; i ++)
         {
             float pos_x = -150f;
@@ -80,7 +80,7 @@ public class LevelSelectionUI : MonoBehaviour
             }
             if(i+1 <= LevelManager.HighestLevel)
             {
-                startScrollPercent = pos_y;
+                startScrollY = pos_y;
             }
             buttonPos.Add(new Vector2(pos_x, pos_y));
             numButton = i;
@@ -96,7 +96,7 @@ public class LevelSelectionUI : MonoBehaviour
         }
 
         ShowButtons();
-        Camera.main.transform.position = new Vector3(Camera.main.transform.position.x, Mathf.Clamp(startScrollPercent * 0.01f, minYButton * 0.01f, 0f), Camera.main.transform.position.z);
+        Camera.main.transform.position = new Vector3(Camera.main.transform.position.x, Mathf.Clamp(startScrollY * 0.01f, minYButton * 0.01f, 0f), Camera.main.transform.position.z);
     }
 
     private int GetCurrCamIdx()
@@ -149,8 +149,8 @@ public class LevelSelectionUI : MonoBehaviour
         {
             if (Mathf.Abs((Input.mousePosition - lastMousePos).y) > 0.5f)
             {
-                float distanceX = (Camera.main.ScreenToWorldPoint(Input.mousePosition) - Camera.main.ScreenToWorldPoint(lastMousePos)).y;
-                Camera.main.transform.Translate(new Vector3(0, -1f * distanceX, 0));
+                float distanceY = (Camera.main.ScreenToWorldPoint(Input.mousePosition) - Camera.main.ScreenToWorldPoint(lastMousePos)).y;
+                Camera.main.transform.Translate(new Vector3(0, -1f * distanceY, 0));
                 lastMousePos = Input.mousePosition;
                 Camera.main.transform.position = new Vector3(Camera.main.transform.position.x, Mathf.Clamp(Camera.main.transform.position.y, minYButton * 0.01f, 0f), Camera.main.transform.position.z);
 
