@@ -766,7 +766,7 @@ public class GamePlayManager : MonoBehaviour {
 
         float actualX = Mathf.Min(minScaleX, minScaleY);
 
-        float startyActual = 2.75f - (5 - actualX * ((float)(data.GetLength(0) - 1))) / 2; 
+        float startyActual = 2.75f - (5 - actualX * (data.GetLength(0) - 1)) / 2; 
 
         // Tile size is divided by 2.24 to get the prefab's scale.
         scale = actualX/2.24f;
@@ -791,7 +791,7 @@ public class GamePlayManager : MonoBehaviour {
                 if (data[i, j] != null) {     
                     // Rows are spaced by actualX/1.15, closer than the tile size, so hex rows
                     // overlap.
-                    GameObject tile = Instantiate(tilePrefab, new Vector3((xShift*actualX)+startx + (j - left) * actualX+additionalShift, -actualX * (i - top) / (tileMargin)+startyActual), Quaternion.identity) as GameObject;
+                    GameObject tile = Instantiate(tilePrefab, new Vector3((xShift*actualX)+startx + (j - left) * actualX+additionalShift, -actualX * (i - top) / (tileMargin)+startyActual), Quaternion.identity);
                     tile.transform.localScale = new Vector3(0f, 0f, 0f);
                     Tile tileComp = tile.GetComponent<Tile>();
                     tileComp.defaultScale = new Vector3(scale, scale, scale);

@@ -71,7 +71,6 @@ public class LevelManager : MonoBehaviour
 
 
             JSONNode wordsJSON = curLevelObj["words"];
-            List<int[]> possibleWords = new List<int[]>();
 
             Dictionary<string, List<int[]>> wordDict = new Dictionary<string, List<int[]>>();
 

@@ -131,8 +131,6 @@ public class LevelSelectionUI : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Vector3 mosPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-
         if (shouldResetScrolling)
         {
             isScrolling = false;

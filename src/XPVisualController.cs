@@ -27,7 +27,7 @@ public class XPVisualController : MonoBehaviour
 	void Start()
 	{
 		// The bar calls Step while animating and Complete when it finishes.
-		bar.SetupCallbacks(new System.Action(Complete), new System.Action(Step));
+		bar.SetupCallbacks(Complete, Step);
 		titleText.text = XPManager.GetInstance().GetRankName();
 		xpText.text = XPText(XPManager.GetInstance().GetXP());
 		Show();
