@@ -308,13 +308,13 @@ public class GamePlayManager : MonoBehaviour {
             // seconds of the last valid one shows the quick popup. Never both.
             if (word.Length>=5) {
                 longWordPopup.gameObject.SetActive(true);
-                longWordPopup.transform.localScale = new Vector3(0, 0, 0);
+                longWordPopup.transform.localScale = Vector3.zero;
                 longWordPopup.transform.DOScale(1, 0.75f).SetEase(Ease.OutElastic);
                 StartCoroutine(HideLongWordPopup());
             }
             else if (Time.time-lastWordPlayedTime<2f) {
                 quickWordPopup.gameObject.SetActive(true);
-                quickWordPopup.transform.localScale = new Vector3(0, 0, 0);
+                quickWordPopup.transform.localScale = Vector3.zero;
                 quickWordPopup.transform.DOScale(1, 0.75f).SetEase(Ease.OutElastic);
                 StartCoroutine(HideQuickWordPopup());
             }
@@ -792,7 +792,7 @@ public class GamePlayManager : MonoBehaviour {
                     // Rows are spaced by actualX/1.15, closer than the tile size, so hex rows
                     // overlap.
                     GameObject tile = Instantiate(tilePrefab, new Vector3((xShift*actualX)+startx + (j - left) * actualX+additionalShift, -actualX * (i - top) / (tileMargin)+startyActual), Quaternion.identity);
-                    tile.transform.localScale = new Vector3(0f, 0f, 0f);
+                    tile.transform.localScale = Vector3.zero;
                     Tile tileComp = tile.GetComponent<Tile>();
                     tileComp.defaultScale = new Vector3(scale, scale, scale);
                     // Tiles pop in from zero scale with a random delay of up to a third of a

@@ -33,7 +33,7 @@ public class LevelCompleteController : MonoBehaviour
         this.firstTimeComplete = firstTimeComplete;
 
         levelCompleteGroup.SetActive(true);
-        levelCompleteGroup.transform.localScale = new Vector2(0, 0);
+        levelCompleteGroup.transform.localScale = Vector2.zero;
         levelCompleteGroup.transform.DOScale(1, 0.6f).SetEase(Ease.InOutExpo).OnComplete(StartProgressBar);
 
         levelUpGroup.SetActive(false);

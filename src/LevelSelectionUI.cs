@@ -89,7 +89,7 @@ public class LevelSelectionUI : MonoBehaviour
         for (int i = 0; i < 20; i++)
         {
             LevelButton b = Instantiate(levelButtonPrefab, wordCanvasTransform).GetComponent<LevelButton>();
-            b.transform.localScale = new Vector3(0, 0, 0);
+            b.transform.localScale = Vector3.zero;
             b.Setup(i + 1);
             buttons.Add(b);
             b.transform.DOScale(1, 0.25f).SetEase(Ease.OutQuad).SetDelay(i * 0.05f);

@@ -17,7 +17,7 @@ public class TooShortController : MonoBehaviour {
         touch.SetAcceptTouches(false);
         shortGroup.SetActive(true);
         // Starts at zero scale so the pop-up grows in.
-        popup.transform.localScale = new Vector2(0f, 0f);
+        popup.transform.localScale = Vector2.zero;
         popup.transform.DOScale(1f, 0.35f).SetEase(Ease.OutBack);
     }
 

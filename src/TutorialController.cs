@@ -18,7 +18,7 @@ public class TutorialController : MonoBehaviour
     public void Show()
     {
         tutGroup.SetActive(true);
-        popup.transform.localScale = new Vector2(0f, 0f);
+        popup.transform.localScale = Vector2.zero;
         popup.transform.DOScale(1f, 0.35f).SetEase(Ease.OutBack);
     }
 
