@@ -17,7 +17,7 @@ public class LevelSelectionUI : MonoBehaviour
     private float minYButton = 0f;
     private float startYPos = 0f;
     private int numButton = 0;
-    private float h = 0;
+    private float rowHeight = 0;
 
     private Vector3 lastMousePos;
     private bool shouldResetScrolling;
@@ -46,13 +46,13 @@ public class LevelSelectionUI : MonoBehaviour
             float pos_x = -150f;
             float pos_y = 300f;
             startYPos = pos_y;
-            h = prefabLengthx/1.15f;
+            rowHeight = prefabLengthx/1.15f;
             int row = i/6;
-            pos_y -= row * 4 * h;
+            pos_y -= row * 4 * rowHeight;
             
             if(i%6 >= 1)
             {
-                pos_y -= h;
+                pos_y -= rowHeight;
                 pos_x += prefabLengthx/2;
             }
             if(i%6 >= 2)
@@ -62,11 +62,11 @@ public class LevelSelectionUI : MonoBehaviour
             if(i%6 >= 3)
             {
                 pos_x += prefabLengthx/2;
-                pos_y -= h;
+                pos_y -= rowHeight;
             }
             if(i%6 >= 4)
             {
-                pos_y -= h;
+                pos_y -= rowHeight;
                 pos_x -= prefabLengthx/2;
             }
             if(i%6 >= 5)
@@ -101,7 +101,7 @@ public class LevelSelectionUI : MonoBehaviour
 
     private int GetCurrCamIdx()
     {
-        return (int)((-1f*Camera.main.transform.position.y/0.01f)*6f/(4f*h));
+        return (int)((-1f*Camera.main.transform.position.y/0.01f)*6f/(4f*rowHeight));
     }
     private void ShowButtons()
     {
